@@ -1,6 +1,7 @@
 using System;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Drawing;
+using Line = Tekla.Structures.Drawing.Line;
 
 namespace DrawWeldsInDWG
 {
@@ -8,7 +9,7 @@ namespace DrawWeldsInDWG
 	//координаты начальной и конечной ТОЧЕК сварных швов
 	class x_Weld
 	{
-		public enum RelativePosition { None = 0, T_conn = 1, Butt = 2 }
+		public enum RelativePosition { None = 0, T_conn = 1, Butt = 2, Null = None }
 		public enum Place { Shop = 0, Site }
 
 		public RelativePosition PartPos;
