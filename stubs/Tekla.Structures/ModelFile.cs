@@ -48,7 +48,12 @@ namespace Tekla.Structures
 			foreach (string line in text.Split('\n'))
 			{
 				List<string> tokens = Tokens(line);
-				if (tokens.Count == 0 || tokens[0].StartsWith("#")) continue;
+				if (tokens.Count == 0) continue;
+				if (tokens[0].StartsWith("#"))
+				{
+					fld_modelLines.Add(line.TrimEnd('\r'));
+					continue;
+				}
 				if (!Array.Exists(Order, kinds => Array.IndexOf(kinds, tokens[0]) >= 0))
 				{
 					throw new FormatException("Unknown line in the model file: " + line);

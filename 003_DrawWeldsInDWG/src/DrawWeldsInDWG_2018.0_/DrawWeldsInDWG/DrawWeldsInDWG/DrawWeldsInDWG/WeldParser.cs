@@ -196,7 +196,7 @@ namespace DrawWeldsInDWG
             if (fld_typeAbowe == Type.W &&
                 fld_typeBelow == Type.W)
             {
-                markA = weld.PrefixAboveLine + "X" + (weld.SizeAbove + weld.SizeBelow).ToString();
+                markA = weld.PrefixAboveLine + "X";
                 markB = markA;
                 sizeA = (weld.SizeAbove + weld.SizeBelow).ToString();
                 sizeB = (sizeA);
