@@ -122,7 +122,7 @@ namespace Tekla.Structures.Drawing
 
 		public CoordinateSystem DisplayCoordinateSystem = new CoordinateSystem();
 		public CoordinateSystem ViewCoordinateSystem = new CoordinateSystem();
-		public AABB RestrictionBox = new AABB();
+		public AABB RestrictionBox;
 		public ViewAttributes Attributes = new ViewAttributes();
 		internal string Name;
 		internal bool Selected;
@@ -239,7 +239,7 @@ namespace Tekla.Structures.Drawing
 			public HatchAttributes Hatch = new HatchAttributes();
 		}
 
-		public PointList Points;
+		internal PointList Points;
 		public double Bulge;
 		public PolygonAttributes Attributes = new PolygonAttributes();
 
@@ -254,8 +254,8 @@ namespace Tekla.Structures.Drawing
 			public HatchAttributes Hatch = new HatchAttributes();
 		}
 
-		public Point CenterPoint;
-		public double Radius;
+		internal Point CenterPoint;
+		internal double Radius;
 		public CircleAttributes Attributes = new CircleAttributes();
 
 		public Circle(ViewBase view, Point centerPoint, double radius) { View = view; CenterPoint = centerPoint; Radius = radius; }
@@ -286,7 +286,7 @@ namespace Tekla.Structures.Drawing
 		}
 
 		public Point InsertionPoint;
-		public string TextString;
+		internal string TextString;
 		public TextAttributes Attributes = new TextAttributes();
 
 		public Text(ViewBase view, Point insertionPoint, string textString)

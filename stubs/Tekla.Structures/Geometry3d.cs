@@ -27,11 +27,11 @@ namespace Tekla.Structures.Geometry3d
 	{
 		public Vector() { }
 		public Vector(double x, double y, double z) : base(x, y, z) { }
-		public Vector(Point point) : base(point) { }
+		internal Vector(Point point) : base(point) { }
 
-		public double GetLength() { return Math.Sqrt(X * X + Y * Y + Z * Z); }
+		internal double GetLength() { return Math.Sqrt(X * X + Y * Y + Z * Z); }
 
-		public double Dot(Vector v) { return X * v.X + Y * v.Y + Z * v.Z; }
+		internal double Dot(Vector v) { return X * v.X + Y * v.Y + Z * v.Z; }
 
 		public Vector Cross(Vector v)
 		{
@@ -57,10 +57,8 @@ namespace Tekla.Structures.Geometry3d
 		public Point Origin;
 		public Vector Direction;
 
-		public Line() { Origin = new Point(); Direction = new Vector(1, 0, 0); }
 		public Line(Point origin, Vector direction) { Origin = origin; Direction = direction; }
 		public Line(Point p1, Point p2) { Origin = p1; Direction = p2.Minus(p1); }
-		public Line(LineSegment segment) : this(segment.Point1, segment.Point2) { }
 	}
 
 	public class LineSegment
@@ -96,7 +94,6 @@ namespace Tekla.Structures.Geometry3d
 	{
 		public Point MinPoint, MaxPoint;
 
-		public AABB() { MinPoint = new Point(); MaxPoint = new Point(); }
 		public AABB(Point min, Point max) { MinPoint = min; MaxPoint = max; }
 
 		public bool Collide(AABB other)

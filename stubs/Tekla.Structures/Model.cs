@@ -32,7 +32,7 @@ namespace Tekla.Structures.Model.UI
 {
 	public class Color
 	{
-		public double Red, Green, Blue;
+		internal double Red, Green, Blue;
 
 		public Color(double red, double green, double blue) { Red = red; Green = green; Blue = blue; }
 	}
@@ -127,9 +127,9 @@ namespace Tekla.Structures.Model
 
 	public class Position
 	{
-		public enum DepthEnum { MIDDLE, FRONT, BEHIND }
-		public enum PlaneEnum { MIDDLE, LEFT, RIGHT }
-		public enum RotationEnum { FRONT, TOP, BACK, BELOW }
+		public enum DepthEnum { MIDDLE }
+		public enum PlaneEnum { MIDDLE }
+		public enum RotationEnum { TOP }
 
 		public DepthEnum Depth;
 		public PlaneEnum Plane;
@@ -207,10 +207,9 @@ namespace Tekla.Structures.Model
 
 	public class Beam : Part
 	{
-		public Point StartPoint, EndPoint;
+		internal Point StartPoint, EndPoint;
 		internal double Height, Width;
 
-		public Beam() : this(new Point(), new Point(1000, 0, 0)) { }
 		public Beam(Point startPoint, Point endPoint) { StartPoint = startPoint; EndPoint = endPoint; }
 
 		// The height stands across the beam, towards global Z (global X for an upright beam).
@@ -263,7 +262,6 @@ namespace Tekla.Structures.Model
 	{
 		public Chamfer Chamfer;
 
-		public ContourPoint() { }
 		public ContourPoint(Point point, Chamfer chamfer) : base(point) { Chamfer = chamfer; }
 	}
 

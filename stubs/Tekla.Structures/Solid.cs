@@ -10,8 +10,8 @@ namespace Tekla.Structures.Solid
 	// One face of a convex solid: a point on it and its outward normal.
 	public class Face
 	{
-		public Point Origin;
-		public Vector Normal;
+		internal Point Origin;
+		internal Vector Normal;
 
 		internal double Side(Point p) { return (p.Minus(Origin)).Dot(Normal); }
 	}

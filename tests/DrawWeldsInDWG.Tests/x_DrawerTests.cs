@@ -95,6 +95,35 @@ namespace DrawWeldsInDWG.Tests
 		}
 
 		[Fact]
+		public void Create_DrawsPolygonWeldsAndSkipsWeldsOfSizeOne()
+		{
+			string path = x_TestModel.Use(x_TestModel.Plates + "drawing assembly 10\n" + x_TestModel.TopView + "\n"
+				+ "polygonweld 20 1 2 200,0,20 200,100,20 200,200,20 SizeAbove=6 TypeAbove=WELD_TYPE_FILLET\n"
+				+ "weld 21 1 2 200,200,20 200,300,20 SizeAbove=1 TypeAbove=WELD_TYPE_FILLET\n");
+
+			x_TestModel.Run(x_TestModel.Settings());
+
+			List<double> ticks = TickY(path, "top", 205);
+			Assert.Equal(200, ticks.Max());
+			Assert.Equal(2, ticks.Count(y => y == 100));
+			Assert.Equal(2, x_TestModel.Objects(path, "text", "top").Count);
+		}
+
+		[Fact]
+		public void SectionSymbols_CircleForASquareButtWeldAndFlagForASiteWeld()
+		{
+			string front = "drawing assembly 10\nview front 0,0,0 1,0,0 0,0,1 -50,-50,-350 450,300,50 10\n";
+			string path = x_TestModel.Use(x_TestModel.Plates + front + "weld 20 1 2 200,0,20 200,300,20 SizeAbove=6 TypeAbove=WELD_TYPE_SQUARE_GROOVE_SQUARE_BUTT\n");
+			x_TestModel.Run(x_TestModel.Settings());
+			Assert.Single(x_TestModel.Objects(path, "circle", "front"));
+
+			path = x_TestModel.Use(x_TestModel.Plates + front + "weld 20 1 2 200,0,20 200,300,20 ShopWeld=false SizeAbove=6 TypeAbove=WELD_TYPE_FILLET\n");
+			x_TestModel.Run(x_TestModel.Settings());
+			Assert.Equal(2, x_TestModel.Objects(path, "line", "front").Count);
+			Assert.Empty(x_TestModel.Objects(path, "polygon", "front"));
+		}
+
+		[Fact]
 		public void DeleteWelds_RemovesWhatCreateDrewAndNothingElse()
 		{
 			string path = Sample(ForeignLine);
