@@ -231,32 +231,27 @@ namespace Tekla.Structures.Drawing
 		}
 	}
 
+	// The attributes of a polygon or a circle.
+	public class ClosedGraphicAttributes
+	{
+		public LineTypeAttributes Line = new LineTypeAttributes();
+		public HatchAttributes Hatch = new HatchAttributes();
+	}
+
 	public class Polygon : DrawingObject
 	{
-		public class PolygonAttributes
-		{
-			public LineTypeAttributes Line = new LineTypeAttributes();
-			public HatchAttributes Hatch = new HatchAttributes();
-		}
-
 		internal PointList Points;
 		public double Bulge;
-		public PolygonAttributes Attributes = new PolygonAttributes();
+		public ClosedGraphicAttributes Attributes = new ClosedGraphicAttributes();
 
 		public Polygon(ViewBase view, PointList points) { View = view; Points = points; }
 	}
 
 	public class Circle : DrawingObject
 	{
-		public class CircleAttributes
-		{
-			public LineTypeAttributes Line = new LineTypeAttributes();
-			public HatchAttributes Hatch = new HatchAttributes();
-		}
-
 		internal Point CenterPoint;
 		internal double Radius;
-		public CircleAttributes Attributes = new CircleAttributes();
+		public ClosedGraphicAttributes Attributes = new ClosedGraphicAttributes();
 
 		public Circle(ViewBase view, Point centerPoint, double radius) { View = view; CenterPoint = centerPoint; Radius = radius; }
 	}

@@ -105,15 +105,16 @@ namespace Tekla.Structures.Model
 	public abstract class ModelObject
 	{
 		public Identifier Identifier = new Identifier();
+		internal ModelFile File;
 
 		public virtual CoordinateSystem GetCoordinateSystem() { return new CoordinateSystem(); }
 
 		// Adds the object to the open model (in memory; the model file keeps what it had).
 		public bool Insert()
 		{
-			ModelFile file = ModelFile.Open();
-			Identifier.ID = file.Objects.Count + 100000;
-			file.Objects[Identifier.ID] = this;
+			File = ModelFile.Open();
+			Identifier.ID = File.Objects.Count + 100000;
+			File.Objects[Identifier.ID] = this;
 			return true;
 		}
 
@@ -163,7 +164,7 @@ namespace Tekla.Structures.Model
 
 		public Assembly GetAssembly()
 		{
-			foreach (ModelObject obj in ModelFile.Open().Objects.Values)
+			foreach (ModelObject obj in File.Objects.Values)
 			{
 				Assembly a = obj as Assembly;
 				if (a != null && (a.GetMainPart() == this || a.GetSecondaries().Contains(this))) return a;
@@ -174,7 +175,7 @@ namespace Tekla.Structures.Model
 		public ModelObjectEnumerator GetWelds()
 		{
 			List<BaseWeld> welds = new List<BaseWeld>();
-			foreach (ModelObject obj in ModelFile.Open().Objects.Values)
+			foreach (ModelObject obj in File.Objects.Values)
 			{
 				BaseWeld w = obj as BaseWeld;
 				if (w != null && (w.MainObject == this || w.SecondaryObject == this)) welds.Add(w);

@@ -148,6 +148,7 @@ namespace Tekla.Structures
 		void Add(ModelObject obj, string id)
 		{
 			obj.Identifier = new Identifier(int.Parse(id));
+			obj.File = this;
 			Objects.Add(obj.Identifier.ID, obj);
 		}
 
