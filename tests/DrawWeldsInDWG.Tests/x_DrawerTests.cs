@@ -18,6 +18,17 @@ namespace DrawWeldsInDWG.Tests
 			return x_TestModel.Use(File.ReadAllText(x_TestModel.Sample) + change);
 		}
 
+		// The sample with another kind of drawing.
+		static string SampleDrawing(string drawing)
+		{
+			return x_TestModel.Use(File.ReadAllText(x_TestModel.Sample).Replace("drawing assembly 10", drawing));
+		}
+
+		static void SelectTopView(string path)
+		{
+			File.WriteAllText(path, File.ReadAllText(path).Replace("450,350,300 10", "450,350,300 10 selected"));
+		}
+
 		// The Y of the straight ticks that start at X.
 		static List<double> TickY(string path, string view, double x)
 		{
@@ -63,7 +74,7 @@ namespace DrawWeldsInDWG.Tests
 		public void Create_DrawsOnlyIntoTheSelectedViews()
 		{
 			string path = Sample();
-			File.WriteAllText(path, File.ReadAllText(path).Replace("450,350,300 10", "450,350,300 10 selected"));
+			SelectTopView(path);
 
 			x_TestModel.Run(x_TestModel.Settings());
 
@@ -74,11 +85,11 @@ namespace DrawWeldsInDWG.Tests
 		[Fact]
 		public void Create_GADrawing_DrawsTheAssembliesOfTheSelectedViews()
 		{
-			string path = x_TestModel.Use(File.ReadAllText(x_TestModel.Sample).Replace("drawing assembly 10", "drawing ga"));
+			string path = SampleDrawing("drawing ga");
 			Assert.StartsWith("Для чертежей общего вида", x_TestModel.Run(x_TestModel.Settings()));
 			Assert.Empty(x_TestModel.Objects(path, "line", "top"));
 
-			File.WriteAllText(path, File.ReadAllText(path).Replace("450,350,300 10", "450,350,300 10 selected"));
+			SelectTopView(path);
 			Assert.Equal("", x_TestModel.Run(x_TestModel.Settings()));
 			Assert.NotEmpty(x_TestModel.Objects(path, "line", "top"));
 		}
@@ -86,7 +97,7 @@ namespace DrawWeldsInDWG.Tests
 		[Fact]
 		public void Create_OtherDrawingOrNone_DrawsNothing()
 		{
-			string path = x_TestModel.Use(File.ReadAllText(x_TestModel.Sample).Replace("drawing assembly 10", "drawing other"));
+			string path = SampleDrawing("drawing other");
 			Assert.StartsWith("Программа работает только", x_TestModel.Run(x_TestModel.Settings()));
 			Assert.Empty(x_TestModel.Objects(path, "line", "top"));
 
