@@ -188,11 +188,11 @@ namespace DrawWeldsInDWG
                 double angle2 = Angle_90(vector, coorSys.AxisOY);
                 double angle3 = Angle_90(vector, coorSys.AxisOZ);
                 Tekla.Structures.Geometry3d.Vector nVector = null;
-                if ((angle1 < angle2) && (angle1 < angle3))
+                if ((angle1 <= angle2) && (angle1 <= angle3))
                 {
                     nVector = x_New.Vector(coorSys.AxisOX);
                 }
-                if ((angle2 < angle1) && (angle2 < angle3))
+                if ((angle2 < angle1) && (angle2 <= angle3))
                 {
                     nVector = x_New.Vector(coorSys.AxisOY);
                 }

@@ -1475,27 +1475,31 @@ namespace DrawWeldsInDWG
                 inter3.Add(lineS3.Point1);
                 inter3.Add(lineS3.Point2);
 
-                Point h1 = x_Algorithm.PointList.NearestPoint(inter2, fld_w1.StartPoint);
-                Point h2 = x_Algorithm.PointList.NearestPoint(inter3, fld_w1.StartPoint);
+                //without the above weld - the ends of the below weld
+                Point start = fld_w1.StartPoint ?? fld_w2.StartPoint;
+                Point end = fld_w1.EndPoint ?? fld_w2.EndPoint;
+
+                Point h1 = x_Algorithm.PointList.NearestPoint(inter2, start);
+                Point h2 = x_Algorithm.PointList.NearestPoint(inter3, start);
 
                 ArrayList first = inter2;
                 ArrayList second = inter3;
-                if (Distance.PointToPoint(fld_w1.StartPoint, h1) >
-                    Distance.PointToPoint(fld_w1.StartPoint, h2))
+                if (Distance.PointToPoint(start, h1) >
+                    Distance.PointToPoint(start, h2))
                 {
                     first = inter3;
                     second = inter2;
                 }
 
-                Point p1 = x_Algorithm.PointList.NearestPoint(first, fld_w1.StartPoint);
-                Point p2 = x_Algorithm.PointList.NearestPoint(first, fld_w1.StartPoint, p1);
+                Point p1 = x_Algorithm.PointList.NearestPoint(first, start);
+                Point p2 = x_Algorithm.PointList.NearestPoint(first, start, p1);
                 fld_w2.StartPoint = x_New.Point(p1);
                 fld_w2.EndPoint = x_New.Point(p2);
                 fld_w2.MiddlePoint = x_Math.Middel.Point(fld_w2.StartPoint, fld_w2.EndPoint);
 
 
-                p1 = x_Algorithm.PointList.NearestPoint(second, fld_w1.EndPoint);
-                p2 = x_Algorithm.PointList.NearestPoint(second, fld_w1.EndPoint, p1);
+                p1 = x_Algorithm.PointList.NearestPoint(second, end);
+                p2 = x_Algorithm.PointList.NearestPoint(second, end, p1);
                 fld_w3.CopyFrom(fld_w2);
                 fld_w3.StartPoint = x_New.Point(p1);
                 fld_w3.EndPoint = x_New.Point(p2);
