@@ -56,6 +56,15 @@ namespace DrawWeldsInDWG.Tests
 			Assert.Equal(x_Weld.RelativePosition.None, welds[1].PartPos);
 		}
 
+		[Fact]
+		public void AlignVector_OnADiagonalPicksTheFirstAxis()
+		{
+			Vector vector = new Vector(1, 1, 0);
+			x_CoordinateSystem coorSys = new x_CoordinateSystem(new Point(0, 0, 0), new Vector(1, 0, 0), new Vector(0, 1, 0));
+
+			AssertPoint(1, 0, 0, x_Math.Vector.AlignVector(ref vector, coorSys));
+		}
+
 		[Theory]
 		[InlineData("SizeAbove=6 TypeAbove=WELD_TYPE_FILLET SizeBelow=5 TypeBelow=WELD_TYPE_FILLET", 0, false, false, 0, "6", "5")]
 		[InlineData("SizeAbove=6 TypeAbove=WELD_TYPE_FILLET PrefixAboveLine=a", 1, false, false, 0, "aL6", "")]
