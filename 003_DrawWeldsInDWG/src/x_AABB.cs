@@ -8,17 +8,17 @@ namespace DrawWeldsInDWG
         public double Z;
         public AABB Box;
         public x_Weld Weld;
-        public x_AABB(Point min, Point max, double cZ, x_Weld w)
+        public x_AABB(Point corner1, Point corner2, double cZ, x_Weld w)
         {
             Point p1 = new Point();
             Point p2 = new Point();
-            p1.X = min.X <= max.X ? min.X : max.X;
-            p1.Y = min.Y <= max.Y ? min.Y : max.Y;
-            p1.Z = min.Z <= max.Z ? min.Z : max.Z;
+            p1.X = corner1.X <= corner2.X ? corner1.X : corner2.X;
+            p1.Y = corner1.Y <= corner2.Y ? corner1.Y : corner2.Y;
+            p1.Z = corner1.Z <= corner2.Z ? corner1.Z : corner2.Z;
 
-            p2.X = min.X >= max.X ? min.X : max.X;
-            p2.Y = min.Y >= max.Y ? min.Y : max.Y;
-            p2.Z = min.Z >= max.Z ? min.Z : max.Z;
+            p2.X = corner1.X >= corner2.X ? corner1.X : corner2.X;
+            p2.Y = corner1.Y >= corner2.Y ? corner1.Y : corner2.Y;
+            p2.Z = corner1.Z >= corner2.Z ? corner1.Z : corner2.Z;
             Box = new AABB(p1, p2);
 
             Z = cZ;

@@ -22,10 +22,10 @@ namespace DrawWeldsInDWG
                 ArrayList list = assembly.GetSecondaries();
                 for (int i = 0; i < list.Count; i++)
                 {
-                    mainPart = list[i] as Part;
-                    if (mainPart != null)
+                    Part secondary = list[i] as Part;
+                    if (secondary != null)
                     {
-                        PartList.Add(mainPart);
+                        PartList.Add(secondary);
                     }
                 }
             }

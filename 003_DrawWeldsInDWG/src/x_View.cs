@@ -21,18 +21,18 @@ namespace DrawWeldsInDWG
             Point max = x_New.Point(view.RestrictionBox.MaxPoint);
             Point min = x_New.Point(view.RestrictionBox.MinPoint);
 
-            GeometricPlane up = new GeometricPlane(max, new Vector(1, 0, 0 ));
-            GeometricPlane down = new GeometricPlane(max, new Vector(0, 1, 0));
-            GeometricPlane left = new GeometricPlane(max, new Vector(0, 0, 1));
-            GeometricPlane right = new GeometricPlane(min, new Vector(-1, 0, 0));
-            GeometricPlane behind = new GeometricPlane(min, new Vector(0, -1, 0));
-            GeometricPlane front = new GeometricPlane(min,  new Vector(0, 0, -1));
-            fld_planeList.Add(up);
-            fld_planeList.Add(down);
-            fld_planeList.Add(left);
-            fld_planeList.Add(right);
-            fld_planeList.Add(behind);
-            fld_planeList.Add(front);
+            GeometricPlane maxX = new GeometricPlane(max, new Vector(1, 0, 0 ));
+            GeometricPlane maxY = new GeometricPlane(max, new Vector(0, 1, 0));
+            GeometricPlane maxZ = new GeometricPlane(max, new Vector(0, 0, 1));
+            GeometricPlane minX = new GeometricPlane(min, new Vector(-1, 0, 0));
+            GeometricPlane minY = new GeometricPlane(min, new Vector(0, -1, 0));
+            GeometricPlane minZ = new GeometricPlane(min,  new Vector(0, 0, -1));
+            fld_planeList.Add(maxX);
+            fld_planeList.Add(maxY);
+            fld_planeList.Add(maxZ);
+            fld_planeList.Add(minX);
+            fld_planeList.Add(minY);
+            fld_planeList.Add(minZ);
 
         }
 

@@ -32,8 +32,8 @@ namespace DrawWeldsInDWG
             EndBorder = new GeometricPlane(end, Dir);
             if (w.PartPos == x_Weld.RelativePosition.T_conn)
             {
-                GeometricPlane x = new GeometricPlane(new Point(0, 0, 0), new Vector(0, 0, 1));
-                Vector vec = x_Math.Projection.VectorNew(w.DirOut, x);
+                GeometricPlane planeXY = new GeometricPlane(new Point(0, 0, 0), new Vector(0, 0, 1));
+                Vector vec = x_Math.Projection.VectorNew(w.DirOut, planeXY);
                 x_Math.Translate.Segment(CenterSegment, vec, width / 2 + 0.1);
                 x_Math.Translate.Line(ref CenterLine, vec, width / 2 + 0.1);
                 Width = width;

@@ -1098,11 +1098,11 @@ namespace DrawWeldsInDWG
             Point wm1 = x_Math.Middel.Point(p1, p2);
             x_Math.Translate.Point(wm1, vw, 0.25 * Distance.PointToPoint(p1, p2));
 
-            GeometricPlane wm = new GeometricPlane(wm1, vw);
+            GeometricPlane wp = new GeometricPlane(wm1, vw);
 
             //intersect plate
-            ArrayList inter_1 = IntersectSolid(part1, wm, lines1);
-            ArrayList inter_2 = IntersectSolid(part2, wm, lines2);
+            ArrayList inter_1 = IntersectSolid(part1, wp, lines1);
+            ArrayList inter_2 = IntersectSolid(part2, wp, lines2);
 
             //first point
             double offset_1 = lines1.Thickness * 2;
