@@ -316,7 +316,7 @@ namespace DrawWeldsInDWG
 				}
 				if (tempWeld.Site == x_Weld.Place.Site
 				 && tempWeld.NormalSite != null
-				 && (x_Math.Vector.Angle_90(viewDirZ, tempWeld.NormalSite) * 180.0 / (Math.PI)) > 40) 
+				 && (x_Math.Vector.Angle_90(viewDirZ, tempWeld.NormalSite) * 180.0 / Math.PI) > 40) 
 				{
 					continue;
 				}
@@ -325,7 +325,7 @@ namespace DrawWeldsInDWG
 					newWeldList.Add(tempWeld);
 				}
 				else if (tempWeld.PartPos == x_Weld.RelativePosition.Butt
-					  && x_Math.Vector.Angle_90(tempWeld.DirOut, viewDirZ) * 180.0 / (Math.PI) < 80)
+					  && x_Math.Vector.Angle_90(tempWeld.DirOut, viewDirZ) * 180.0 / Math.PI < 80)
 				{
 					newWeldList.Add(tempWeld);
 				}

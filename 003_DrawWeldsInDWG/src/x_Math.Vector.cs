@@ -11,7 +11,7 @@ namespace DrawWeldsInDWG
             public static double Angle_180(Tekla.Structures.Geometry3d.Vector v1, Tekla.Structures.Geometry3d.Vector v2)
             {
                 ///находит угол между векторами v1 и v2
-                double s = (v1.X * v2.X + v1.Y * v2.Y + v1.Z * v2.Z);
+                double s = v1.X * v2.X + v1.Y * v2.Y + v1.Z * v2.Z;
                 double l = Length(v1) * Length(v2);
                 double a = s / l;
                 if (a > 1)
@@ -69,7 +69,7 @@ namespace DrawWeldsInDWG
 
             public static void CheckRule(Model model, Tekla.Structures.Geometry3d.Vector vector)
             {
-                if (!(VectorRules(model, vector)))
+                if (!VectorRules(model, vector))
                 {
                     x_Math.Opposite.Vector(vector);
                 }
@@ -77,15 +77,15 @@ namespace DrawWeldsInDWG
 
             public static void CheckRule(Model model, ref x_CoordinateSystem coordSys)
             {
-                if (!(VectorRules(model, coordSys.AxisOX)))
+                if (!VectorRules(model, coordSys.AxisOX))
                 {
                     x_Math.Opposite.Vector(coordSys.AxisOX);
                 }
-                if (!(VectorRules(model, coordSys.AxisOY)))
+                if (!VectorRules(model, coordSys.AxisOY))
                 {
                     x_Math.Opposite.Vector(coordSys.AxisOY);
                 }
-                if (!(VectorRules(model, coordSys.AxisOZ)))
+                if (!VectorRules(model, coordSys.AxisOZ))
                 {
                     x_Math.Opposite.Vector(coordSys.AxisOZ);
                 }
@@ -125,8 +125,7 @@ namespace DrawWeldsInDWG
 
             public static bool CoDirectional(Tekla.Structures.Geometry3d.Vector v1, Tekla.Structures.Geometry3d.Vector v2)
             {
-                double angle = Math.PI / 2;
-                return CoDirectionalStrong(v1, v2, angle);
+                return CoDirectionalStrong(v1, v2, Math.PI / 2);
             }
 
             public static bool CoDirectionalStrong(Tekla.Structures.Geometry3d.Vector v1, Tekla.Structures.Geometry3d.Vector v2)
@@ -200,7 +199,7 @@ namespace DrawWeldsInDWG
                 {
                     nVector = x_New.Vector(coorSys.AxisOZ);
                 }
-                if (!(CoDirectional(nVector, vector)))
+                if (!CoDirectional(nVector, vector))
                 {
                     x_Math.Opposite.Vector(nVector);
                 }

@@ -430,8 +430,6 @@ namespace DrawWeldsInDWG
 			
 			double clearence = settings.SiteWeld.Symbol_Clearence * view.Ref.Attributes.Scale - height;
 
-			double space = height;
-
 			//Направление шва по направлению p2 - p1
 			Vector len_c = new Vector(pnt2.X - pnt1.X,pnt2.Y -pnt1.Y,0);
 			len_c.Normalize(height);
@@ -669,7 +667,7 @@ namespace DrawWeldsInDWG
 
 			Vector vec1 = new Vector(1,0,0);
 
-			double angle = x_Math.Vector.Angle_180(direct,vec1) * 180 / (double)Math.PI;
+			double angle = x_Math.Vector.Angle_180(direct,vec1) * 180 / Math.PI;
 
 			double Z = 1;
 			if (Z < angle && angle < 180 - Z && vec1.Cross(direct).Z < 0)

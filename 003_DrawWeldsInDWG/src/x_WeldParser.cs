@@ -190,7 +190,7 @@ namespace DrawWeldsInDWG
                 markA = weld.PrefixAboveLine + "K";
                 markB = markA;
                 sizeA = (weld.SizeAbove + weld.SizeBelow).ToString();
-                sizeB = (sizeA);
+                sizeB = sizeA;
             }
             //match mark
             if (fld_typeAbowe == Type.W &&
@@ -199,7 +199,7 @@ namespace DrawWeldsInDWG
                 markA = weld.PrefixAboveLine + "X";
                 markB = markA;
                 sizeA = (weld.SizeAbove + weld.SizeBelow).ToString();
-                sizeB = (sizeA);
+                sizeB = sizeA;
             }
 
             //prefix
@@ -211,24 +211,24 @@ namespace DrawWeldsInDWG
             {
                 if (weld.LengthAbove > 0)
                 {
-                    markA = (markA + "-" + weld.LengthAbove.ToString());
+                    markA = markA + "-" + weld.LengthAbove.ToString();
                 }
                 if (weld.LengthBelow > 0)
                 {
-                    markB = (markB + "-" + weld.LengthBelow.ToString());
+                    markB = markB + "-" + weld.LengthBelow.ToString();
                 }
             }
 
             //welding reference
             if(settings.TextRef && weld.ReferenceText != "")
             {
-                markA = (markA + " (" + weld.ReferenceText + ")");
-                markB = (markB + " (" + weld.ReferenceText + ")");
+                markA = markA + " (" + weld.ReferenceText + ")";
+                markB = markB + " (" + weld.ReferenceText + ")";
             }
 
-            fld_w1.Mark = (markA);
-            fld_w2.Mark = (markB);
-            fld_w3.Mark = (fld_w2.Mark);
+            fld_w1.Mark = markA;
+            fld_w2.Mark = markB;
+            fld_w3.Mark = fld_w2.Mark;
 
             //prusvih
             if (fld_typeAbowe == Type.Butt)
@@ -247,7 +247,7 @@ namespace DrawWeldsInDWG
                 if (!(settings.Length &&
                     (weld.LengthAbove > 0)))
                 {
-                    fld_w1.Mark = ("");
+                    fld_w1.Mark = "";
                 }
             }
             //default weld
@@ -256,8 +256,8 @@ namespace DrawWeldsInDWG
                 if (!(settings.Length &&
                     (weld.LengthBelow > 0)))
                 {
-                    fld_w2.Mark = ("");
-                    fld_w3.Mark = ("");
+                    fld_w2.Mark = "";
+                    fld_w3.Mark = "";
                 }
             }
 
@@ -1528,10 +1528,10 @@ namespace DrawWeldsInDWG
                     dimensions = size;
                     break;
                 case 1:
-                    dimensions = (mark + size);
+                    dimensions = mark + size;
                     break;
                 case 2:
-                    dimensions = ("Kf" + size);
+                    dimensions = "Kf" + size;
                     break;
                 case 3:
                     if (weld.ReferenceText != "")
@@ -1559,8 +1559,7 @@ namespace DrawWeldsInDWG
                 part = weldRef.SecondaryObject as Part;
             }
 
-            Vector lineDir;
-            lineDir = fld_w1.DirOut;
+            Vector lineDir = fld_w1.DirOut;
             if (lineDir == null)
             {
                 lineDir = fld_w2.DirOut;
