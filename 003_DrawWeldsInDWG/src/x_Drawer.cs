@@ -77,6 +77,7 @@ namespace DrawWeldsInDWG
 			//------
 			if (settings.DeleteOnly)
 			{
+				model.GetWorkPlaneHandler().SetCurrentTransformationPlane(lastPlane);
 				return "";
 			}
 
@@ -91,7 +92,7 @@ namespace DrawWeldsInDWG
 			List<x_Weld> weldList = GetWeldsFromAssambly(assemblyMain, settings);
 
 			// От 50 до 99
-			double step = (3 * progresMax) / (4 * viewList.Count);
+			double step = 3.0 * progresMax / (4 * viewList.Count);
 			foreach (x_View view in viewList)
 			{
 				fld_backgroundWorker.ReportProgress((int)step);

@@ -662,7 +662,7 @@ namespace DrawWeldsInDWG
 			text.Attributes.ArrowHead.ArrowPosition = ArrowheadPositions.None;
 			text.Attributes.Alignment = TextAlignment.Center;
 
-			double len = (settings.ShopWeld.Symbol_Height + text.Attributes.Font.Height / 2 + 1) * view.Ref.Attributes.Scale;
+			double len = ((Site == Place.Shop ? settings.ShopWeld : settings.SiteWeld).Symbol_Height + text.Attributes.Font.Height / 2 + 1) * view.Ref.Attributes.Scale;
 			text.InsertionPoint = x_Math.Translate.PointNew(pnt,direct,len);
 
 			Vector vec1 = new Vector(1,0,0);

@@ -103,6 +103,10 @@ namespace DrawWeldsInDWG.Tests
 
 			x_TestModel.Use(x_TestModel.Plates);
 			Assert.Equal("", x_TestModel.Run(x_TestModel.Settings()));
+
+			// An assembly drawing with no view to draw into.
+			x_TestModel.Use(x_TestModel.Plates + "drawing assembly 10\n");
+			Assert.Equal("", x_TestModel.Run(x_TestModel.Settings()));
 		}
 
 		[Fact]
@@ -141,8 +145,12 @@ namespace DrawWeldsInDWG.Tests
 			x_TestModel.Run(x_TestModel.Settings());
 			x_Settings settings = x_TestModel.Settings();
 			settings.DeleteOnly = true;
+			TransformationPlane userPlane = new TransformationPlane();
+			new Model().GetWorkPlaneHandler().SetCurrentTransformationPlane(userPlane);
 
 			Assert.Equal("", x_TestModel.Run(settings));
+
+			Assert.Same(userPlane, new Model().GetWorkPlaneHandler().GetCurrentTransformationPlane());
 
 			Assert.Contains("Attributes.Arrowhead.Width=1 ", Assert.Single(x_TestModel.Objects(path, "line", "top")));
 			Assert.Empty(x_TestModel.Objects(path, "text", "top"));
@@ -168,6 +176,20 @@ namespace DrawWeldsInDWG.Tests
 			Assert.Contains("StartPoint=205,0,0 EndPoint=235,0,0 ", lines[0]);
 			Assert.Empty(x_TestModel.Objects(path, "text", "top"));
 			Assert.Empty(x_TestModel.Objects(path, "polygon", "front"));
+		}
+
+		[Fact]
+		public void WeldMark_StandsClearOfItsOwnSymbol()
+		{
+			string path = Sample();
+			x_Settings settings = x_TestModel.Settings();
+			settings.SiteWeld.Symbol_Height = 4;
+
+			x_TestModel.Run(settings);
+
+			List<string> texts = x_TestModel.Objects(path, "text", "top");
+			Assert.Contains("InsertionPoint=247.5,115,0 TextString=\"6\" ", texts[0]);
+			Assert.Contains("InsertionPoint=267.5,265,0 TextString=\"8\" ", texts[2]);
 		}
 
 		[Fact]
